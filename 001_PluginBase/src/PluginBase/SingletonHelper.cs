@@ -1,0 +1,9 @@
+namespace PluginBase
+{
+	/// <summary>
+	/// シングルトン
+	/// </summary>
+	public class SingletonHelper
+		: SingletonHelperBase<iTunesMonitorPlugin>
+	{}
+}

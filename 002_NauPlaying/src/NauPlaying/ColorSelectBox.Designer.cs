@@ -1,0 +1,47 @@
+namespace NauPlaying
+{
+	partial class ColorSelectBox
+	{
+		/// <summary>
+		/// 必要なデザイナ変数です。
+		/// </summary>
+		private System.ComponentModel.IContainer components = null;
+		
+		/// <summary>
+		/// 使用中のリソースをすべてクリーンアップします。
+		/// </summary>
+		/// <param name="disposing">マネージ リソースが破棄される場合 true、破棄されない場合は false です。</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+		
+		#region コンポーネント デザイナで生成されたコード
+		
+		/// <summary>
+		/// デザイナ サポートに必要なメソッドです。このメソッドの内容を
+		/// コード エディタで変更しないでください。
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.SuspendLayout();
+			// 
+			// ColorSelectBox
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.BackColor = System.Drawing.Color.Black;
+			this.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+			this.Name = "ColorSelectBox";
+			this.Size = new System.Drawing.Size(32, 32);
+			this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.ColorSelectBox_MouseClick);
+			this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.ColorSelectBox_MouseMove);
+			this.ResumeLayout(false);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using System.ComponentModel;
+
+namespace NauPlaying
+{
+	/// <summary>
+	/// PropertyDisplayName
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Property)]
+	class PropertyDisplayNameAttribute : Attribute
+	{
+		/// <summary>
+		/// Holds the label a settings grid shows in place of the property's code name; it is fixed
+		/// when the attribute is constructed.
+		/// </summary>
+		private string myPropertyDisplayName;
+		
+		public PropertyDisplayNameAttribute(string name)
+		{
+			myPropertyDisplayName = name;
+		}
+
+		public string PropertyDisplayName
+		{
+			get { return myPropertyDisplayName; }
+		}
+	}
+
+	/// <summary>
+	/// PropertyDisplayConverter
+	/// </summary>
+	public class PropertyDisplayConverter : TypeConverter
+	{
+		/// <summary>
+		/// GetProperties
+		/// </summary>
+		public override PropertyDescriptorCollection GetProperties
+		(ITypeDescriptorContext context, object instance, Attribute[] filters)
+		{
+			// filter属性の適用
+			PropertyDescriptorCollection pdc = new PropertyDescriptorCollection(null);
+			// Passing true skips this type's own converter; without it, the lookup would come back
+			// through this override and recurse.
+			PropertyDescriptorCollection attributes =
+				TypeDescriptor.GetProperties(instance, filters, true);
+		
+			// 変換
+			foreach (PropertyDescriptor pd in attributes)
+				pdc.Add(new PropertyDisplayPropertyDescriptor(pd));
+		
+			return pdc;
+		}
+
+		/// <summary>
+		/// GetPropertiesSupported
+		/// </summary>
+		public override bool GetPropertiesSupported(ITypeDescriptorContext context)
+		{
+			// Returning true is what makes a property grid ask this converter for the wrapped
+			// descriptors above.
+			return true;
+		}
+	}
+}
