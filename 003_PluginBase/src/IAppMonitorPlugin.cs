@@ -54,5 +54,6 @@ namespace PluginBase {
         Next = 2,
         Prev = 3,
         SwitchPlay = 4,
+        Pause = 5,
     }
 }

@@ -212,8 +212,8 @@ namespace NTag
 				if (ExtensionTable.ContainsKey(ext))
 				{
 					List<NTag.TagType> types = ExtensionTable[ext];
-					// The first reader in the list that validates wins. If none validates, the
-					// last reader tried is still returned, so IsValidFile can report true for it.
+					// The first reader in the list that validates wins. If none validates, no
+					// reader (null) is returned.
 					foreach(NTag.TagType p in types)
 					{
 						// AAC is checked first because its bit does not overlap with the ID3 bits.
@@ -222,6 +222,7 @@ namespace NTag
 							reader = new MP4.AACTagReader(FilePath);
 							if (!reader.IsValidFile())
 							{
+								reader = null;
 								continue;
 							}
 							break;
@@ -231,6 +232,7 @@ namespace NTag
 							reader = new MP3.ID3v1.ID3v1Reader(FilePath);
 							if (!reader.IsValidFile())
 							{
+								reader = null;
 								continue;
 							}
 							break;
@@ -240,6 +242,7 @@ namespace NTag
 							reader = new MP3.ID3v2.ID3v2Reader(FilePath);
 							if (!reader.IsValidFile())
 							{
+								reader = null;
 								continue;
 							}
 							break;
