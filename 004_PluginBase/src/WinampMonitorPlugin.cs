@@ -32,7 +32,7 @@ namespace PluginBase
     /// アプリケーション監視プラグインを要求
     /// </remarks>
     public virtual PluginType MyPluginType
-      { get { return PluginType.AppMonitorPlugin; } }
+      { get { return PluginType.AppMonitor; } }
 
     /// <summary>プラグイン名称</summary>
     public virtual string PluginName
@@ -161,7 +161,7 @@ namespace PluginBase
         LastException = e;
         // Start failures are reported through the event queue as well as the return value, so a
         // polling host sees them too.
-        _eventQueue.Push(AppMonitorEvent.ExceptionHandle);
+        _eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 
         return false;
       }
@@ -184,7 +184,7 @@ namespace PluginBase
       {
         exp = e;
         LastException = exp;
-        _eventQueue.Push(AppMonitorEvent.ExceptionHandle);
+        _eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
       }
       finally
       {
@@ -210,7 +210,7 @@ namespace PluginBase
 
         switch (type)
         {
-          case PlayerControl.PlayPause:
+          case PlayerControl.SwitchPlay:
             // When paused, the Play command resumes playback; otherwise Pause is sent.
             if (_API_GetPaused()) { _API_Control(CTRLWINAMP_COMMAND.Play); }
             else                  { _API_Control(CTRLWINAMP_COMMAND.Pause); }
@@ -238,7 +238,7 @@ namespace PluginBase
             // Next sends nothing itself and only reaches the state-based command below.
             break;
 
-          case PlayerControl.Previous:
+          case PlayerControl.Prev:
           default:
             // Previous and any unknown value are rejected, and no command is sent.
             return false;
@@ -253,7 +253,7 @@ namespace PluginBase
       catch (Exception e)
       {
         LastException = e;
-        _eventQueue.Push(AppMonitorEvent.ExceptionHandle);
+        _eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 
         return false;
       }
@@ -289,7 +289,7 @@ namespace PluginBase
       {
         exp = e;
         LastException = exp;
-        _eventQueue.Push(AppMonitorEvent.ExceptionHandle);
+        _eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
       }
     }
     public virtual void Exit(object obj)
@@ -312,9 +312,9 @@ namespace PluginBase
     {
       AppMonitorEvent appMonEvent = default(AppMonitorEvent);
       // An empty queue yields Nop, so the host can poll without checking for emptiness.
-      if (!_eventQueue.Pop(ref appMonEvent)) 
+      if (!_eventQueue.Pop(out appMonEvent)) 
       { 
-        return AppMonitorEvent.Nop;
+        return AppMonitorEvent.None;
       }
       else
       {

@@ -134,7 +134,7 @@ namespace PluginBase
       {
         exp = e;
         LastException = exp;
-        _eventQueue.Push(AppMonitorEvent.ExceptionHandle);
+        _eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
       }
 
       return null;
@@ -275,7 +275,7 @@ namespace PluginBase
                 if(GetPlayListFilename(pos, out _dummy) &&
                      _dummy != _currentTrackTitle)
                 {
-                  _eventQueue.Push(AppMonitorEvent.Changed);
+                  _eventQueue.Push(AppMonitorEvent.ChangePlayingTrack);
                   _currentTrackTitle = _dummy;
                 }
               }
@@ -285,7 +285,7 @@ namespace PluginBase
             }
             else if(!_stopFlag)
             {
-              _eventQueue.Push(AppMonitorEvent.PlayStop);
+              _eventQueue.Push(AppMonitorEvent.StopPlayingTrack);
               _stopFlag = true;
               // Clearing the title makes the next track raise Changed, even when it is the same
               // file.
@@ -299,7 +299,7 @@ namespace PluginBase
           {
             if (!IsConnected)
             {
-              _eventQueue.Push(AppMonitorEvent.Disconected);
+              _eventQueue.Push(AppMonitorEvent.Disconnect);
               _hysteresisFlag = false;
             }
           }
@@ -307,7 +307,7 @@ namespace PluginBase
           {
             if(IsConnected)
             {
-              _eventQueue.Push(AppMonitorEvent.Connected);
+              _eventQueue.Push(AppMonitorEvent.Connect);
               _hysteresisFlag = true;
             }
           }
@@ -316,7 +316,7 @@ namespace PluginBase
         {
           exp = e;
           LastException = exp;
-          _eventQueue.Push(AppMonitorEvent.ExceptionHandle);
+          _eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 
           /* メインループ越えた場合は終了 */
           _hysteresisFlag = false;

@@ -23,7 +23,7 @@ namespace PluginBase
 
 		public PluginType MyPluginType
 		{
-			get { return PluginType.App; }
+			get { return PluginType.AppMonitor; }
 		}
 
 		public string PluginName
@@ -58,7 +58,7 @@ namespace PluginBase
 					try
 					{
 						// A failure yields null, the same as when nothing is playing;
-						// CreateTrackInfo also records the error and queues RaisedError.
+						// CreateTrackInfo also records the error and queues PluginErrorEvent.
 						trackInfo = CreateTrackInfo(_app.CurrentTrack);
 					}
 					catch(Exception)
@@ -241,7 +241,7 @@ namespace PluginBase
 			catch (Exception exception)
 			{
 				LastException = exception;
-				_eventQueue.Push(AppMonitorEvent.RaisedError);
+				_eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 				return false;
 			}
 			return true;
@@ -265,7 +265,7 @@ namespace PluginBase
 			catch (Exception exception)
 			{
 				LastException = exception;
-				_eventQueue.Push(AppMonitorEvent.RaisedError);
+				_eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 			}
 			finally
 			{
@@ -306,7 +306,7 @@ namespace PluginBase
 							_app.PreviousTrack();
 							break;
 
-						case PlayerControl.Pause_Or_Play:
+						case PlayerControl.SwitchPlay:
 							if (_app.PlayerState == ITPlayerState.ITPlayerStatePlaying)
 							{
 								_app.PlayPause();
@@ -325,7 +325,7 @@ namespace PluginBase
 			catch (Exception exception)
 			{
 				LastException = exception;
-				_eventQueue.Push(AppMonitorEvent.RaisedError);
+				_eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 				return false;
 			}
 			return true;
@@ -455,7 +455,7 @@ namespace PluginBase
 
 				// After a connection, the process must first be seen gone before a new connect is
 				// tried. This keeps the plugin from reconnecting to a player that is still
-				// shutting down after AppTerminated.
+				// shutting down after Disconnect.
 				if (_hysteresisFlag)
 				{
 					if (!CheckRunningiTunesApp())
@@ -473,14 +473,14 @@ namespace PluginBase
 						_hysteresisFlag = true;
 						
 						// 接続完了を通知。
-						_eventQueue.Push(AppMonitorEvent.WatchingStarted);
+						_eventQueue.Push(AppMonitorEvent.Connect);
 					}
 				}
 			}
 			catch (Exception exception)
 			{
 				LastException = exception;
-				_eventQueue.Push(AppMonitorEvent.RaisedError);
+				_eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 				
 				// Clearing the flag lets the next tick retry the connection straight away.
 				_hysteresisFlag = false;
@@ -508,7 +508,7 @@ namespace PluginBase
 			catch (Exception exception)
 			{
 				LastException = exception;
-				_eventQueue.Push(AppMonitorEvent.RaisedError);
+				_eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 			}
 			return false;
 		}
@@ -550,7 +550,7 @@ namespace PluginBase
 		{
 			// 切断を応答回数の少ないこちらで。
 			DisconnectiTunes();
-			_eventQueue.Push(AppMonitorEvent.AppTerminated);
+			_eventQueue.Push(AppMonitorEvent.Disconnect);
 		}
 
 		/// <summary>
@@ -573,13 +573,13 @@ namespace PluginBase
 				IITTrack track = (IITTrack)_track;
 				if (track != null)
 				{
-					_eventQueue.Push(AppMonitorEvent.TrackChanged);
+					_eventQueue.Push(AppMonitorEvent.ChangePlayingTrack);
 				}
 			}
 			catch(Exception exception)
 			{
 				LastException = exception;
-				_eventQueue.Push(AppMonitorEvent.RaisedError);
+				_eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 			}
 		}
 
@@ -587,12 +587,12 @@ namespace PluginBase
 		{
 			try
 			{
-				_eventQueue.Push(AppMonitorEvent.PlayStopped);
+				_eventQueue.Push(AppMonitorEvent.StopPlayingTrack);
 			}
 			catch(Exception exception)
 			{
 				LastException = exception;
-				_eventQueue.Push(AppMonitorEvent.RaisedError);
+				_eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 			}
 		}
 		#endregion
@@ -695,7 +695,7 @@ namespace PluginBase
 			catch (Exception exception)
 			{
 				LastException = exception;
-				_eventQueue.Push(AppMonitorEvent.RaisedError);
+				_eventQueue.Push(AppMonitorEvent.PluginErrorEvent);
 			}
 			return null;
 		}

@@ -132,7 +132,7 @@ namespace iTunesLib {
     public enum ITPlayerState {
         ITPlayerStateStopped = 0,
         /// <summary>
-        /// Only this value is treated as playing, both by IsPlaying and by the Pause_Or_Play
+        /// Only this value is treated as playing, both by IsPlaying and by the SwitchPlay
         /// toggle.
         /// </summary>
         ITPlayerStatePlaying = 1,
