@@ -71,22 +71,22 @@ namespace PluginBase
       { get { return (IsConnected ? _API_IsPlaying() : false); } }
 
     /// <summary>アプリケーションの再生位置</summary>
-    /// <value>現在の再生位置(ms)
+    /// <value>現在の再生位置(秒)
     ///        0              … アプリケーションに接続していないもしくは再生中でない
     ///        ファイル時間以内 … 再生位置
     ///        存在しない時間    … 範囲外</value>
     public virtual int PlayerPosition
     { 
-      // Yields 0 when the player is not running; the value is in milliseconds.
+      // Yields 0 when the player is not running; the value is in seconds.
       get { return (IsConnected ? _API_GetPosition() : 0); }
       // A position set while the player is not running is dropped with no error.
       set { if (IsConnected) { _API_SetPosition(value); } }
     }
 
     /// <summary>アプリケーションのボリューム値</summary>
-    /// <value>ボリューム値(0-255)
+    /// <value>ボリューム値(0-100)
     ///        0     … アプリケーションに接続していないもしくは再生中でない
-    ///        0～255 … ボリューム値
+    ///        0～100 … ボリューム値
     ///        -1    … 範囲外</value>
     public virtual int SoundVolume
     {
@@ -235,12 +235,17 @@ namespace PluginBase
             break;
 
           case PlayerControl.Next:
-            // Next sends nothing itself and only reaches the state-based command below.
-            break;
+            _API_Control(CTRLWINAMP_COMMAND.Next);
+
+            return true;
 
           case PlayerControl.Prev:
+            _API_Control(CTRLWINAMP_COMMAND.Previous);
+
+            return true;
+
           default:
-            // Previous and any unknown value are rejected, and no command is sent.
+            // Any unknown value is rejected, and no command is sent.
             return false;
         }
 
