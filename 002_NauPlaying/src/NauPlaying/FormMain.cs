@@ -277,6 +277,9 @@ namespace NauPlaying
                 _skinSetting = new SkinSetting() ;
             }
 
+            // プラグインイベント監視間隔
+            _timer_PluginEvent.Interval = _appSetting.PluginEventInterval ;
+
             // キーフック有効状態の取得と、必要なイベントハンドラを登録
             if( LLKeyboardHook.IsValidHook )
             {
@@ -649,7 +652,7 @@ namespace NauPlaying
         // 再生
         private void playToolStripMenuItem_Click( object sender, EventArgs e )
         {
-            ControlPlayer( PlayerControl.PlayPace ) ;
+            ControlPlayer( PlayerControl.SwitchPlay ) ;
         }
 
         // 次の曲
@@ -1279,14 +1282,14 @@ namespace NauPlaying
                     {
                         switch( q )
                         {
-                        case AppMonitorEvent.ChangeTrack:
+                        case AppMonitorEvent.ChangePlayingTrack:
                             // 楽曲変面イベント
 
                             // Trackイベントの解釈
                             NotiftTrackInfo() ;
 
                             break ;
-                        case AppMonitorEvent.Play:
+                        case AppMonitorEvent.Connect:
                             // 再生開始イベント
 
                             // 再生・一時停止状態の変更
@@ -1302,7 +1305,7 @@ namespace NauPlaying
                             }
                             
                             break ;
-                        case AppMonitorEvent.Stop:
+                        case AppMonitorEvent.Disconnect:
                             // プレーヤ停止イベント
 
                             // 再生・一時停止状態の変更
@@ -1312,7 +1315,7 @@ namespace NauPlaying
                             AppMonitorPluginManager.ReloadPlugin( _appSetting.PlayerType, false ) ;
 
                             break ;
-                        case AppMonitorEvent.Error:
+                        case AppMonitorEvent.PluginErrorEvent:
                             // エラー通知
 
                             // エラーログに出力
@@ -1620,7 +1623,7 @@ namespace NauPlaying
                 TrackInfo info = AppMonitorPluginManager.CurrentTrackInfo ;
                 if( info != null )
                 {
-                    if( _appSetting.IntroTimeUnit == TimeUnit.Seconds )
+                    if( _appSetting.IntroTimeUnit == IntroTimeUnit.Sec )
                     {
                         duration = _appSetting.IntroPlayTime ;
                         startTime = _appSetting.IntroStartTime ;
@@ -1765,8 +1768,8 @@ namespace NauPlaying
                     case PlayerControl.Pause:
                         AppMonitorPluginManager.ControlPlayer( PlayerControl.Pause ) ;
                         break ;
-                    case PlayerControl.PlayPace:
-                        AppMonitorPluginManager.ControlPlayer( PlayerControl.PlayPace ) ;
+                    case PlayerControl.SwitchPlay:
+                        AppMonitorPluginManager.ControlPlayer( PlayerControl.SwitchPlay ) ;
                         break ;
                     case PlayerControl.Next:
                         // Next and Prev are dropped while a fade is running, so the fade's own

@@ -248,9 +248,8 @@ namespace NauPlaying
 		/// <returns>フルパス</returns>
 		public static string GetFullPath(string filename)
 		{
-			// This joins with a plain backslash, so filename must be a bare name or relative path,
-			// not a rooted one.
-			return AppPath + @"\" + filename;
+			// Path.Combine joins with the platform's separator; a rooted filename is returned as is.
+			return Path.Combine(AppPath, filename);
 		}
 		
 		/// <summary>

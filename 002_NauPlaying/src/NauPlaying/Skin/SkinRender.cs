@@ -627,10 +627,10 @@ namespace NauPlaying.Skin
             };
 
             Bitmap ret;
-            // BackImageMode.None fills opaquely with col1 and Transparence fills with fully
+            // BackImageMode.Solid fills opaquely with col1 and Transparence fills with fully
             // transparent pixels; both return before any gradient is drawn, so col2 and factor are
             // not used for them.
-            if (mode == BackImageMode.None) return CreateBitmap(size, 255, col1);
+            if (mode == BackImageMode.Solid) return CreateBitmap(size, 255, col1);
             if (mode == BackImageMode.Transparence) return CreateBitmap(size, 0, Color.Red);
 
             ret = CreateBitmap(size, 0, Color.Red);
