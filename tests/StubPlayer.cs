@@ -15,9 +15,10 @@ namespace NauPlaying.Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "stub-player-" + Guid.NewGuid().ToString("N"));
         readonly string _name;
 
-        public StubPlayer(string name)
+        public StubPlayer(string name, string dir = null)
         {
             _name = name;
+            Dir = dir ?? Dir;
             Directory.CreateDirectory(Dir);
             Environment.SetEnvironmentVariable("STUB_PLAYER_DIR", Dir);
         }
@@ -84,7 +85,7 @@ namespace NauPlaying.Tests
         public void Dispose()
         {
             Run("quit");
-            Directory.Delete(Dir, true);
+            Directory.Delete(Path.Combine(Dir, _name), true);
         }
     }
 }
