@@ -320,3 +320,233 @@ int VirtualFreeEx(HANDLE process, void *address, size_t size, unsigned int type)
     free(address);
     return 1;
 }
+
+/* ---- drawing: DCs, the layered window's frames (through libgdiplus) ---- */
+
+#include <dlfcn.h>
+#include <pthread.h>
+#include <sys/stat.h>
+#include <X11/Xlib.h>
+#include <X11/XKBlib.h>
+#include <X11/keysym.h>
+#include <X11/extensions/record.h>
+
+typedef struct { int x, y; } POINT;
+typedef struct { int cx, cy; } SIZE;
+typedef struct { unsigned char op, flags, alpha, format; } BLENDFUNCTION;
+/* a DC remembers the bitmap selected into it; under Mono GetHbitmap hands a libgdiplus image */
+typedef struct { void *bitmap; } stub_dc;
+typedef struct { uint32_t data1; uint16_t data2, data3; uint8_t data4[8]; } GUID;
+
+#define STOCK_BITMAP ((void *)0x5b)
+static stub_dc screen_dc;
+static int frame_number;
+static pthread_mutex_t frame_lock = PTHREAD_MUTEX_INITIALIZER;
+
+static void *gdiplus(const char *name)
+{
+    static void *lib;
+    if (!lib) lib = dlopen("libgdiplus.so.0", RTLD_LAZY);
+    return lib ? dlsym(lib, name) : NULL;
+}
+
+HANDLE GetDC(HWND hwnd)
+{
+    (void)hwnd;
+    return &screen_dc;
+}
+
+int ReleaseDC(HWND hwnd, HANDLE dc)
+{
+    (void)hwnd;
+    return dc == &screen_dc;
+}
+
+HANDLE CreateCompatibleDC(HANDLE dc)
+{
+    (void)dc;
+    stub_dc *mem = calloc(1, sizeof *mem);
+    if (mem) mem->bitmap = STOCK_BITMAP;
+    return mem;
+}
+
+HANDLE SelectObject(HANDLE dc, HANDLE object)
+{
+    stub_dc *d = dc;
+    if (!d || !object) return NULL;
+    void *old = d->bitmap;
+    d->bitmap = object;
+    return old;
+}
+
+int DeleteObject(HANDLE object)
+{
+    int (*dispose)(void *) = (int (*)(void *))gdiplus("GdipDisposeImage");
+    if (!object || object == STOCK_BITMAP) return 0;
+    return dispose && dispose(object) == 0;
+}
+
+int DeleteDC(HANDLE dc)
+{
+    if (!dc || dc == &screen_dc) return 0;
+    free(dc);
+    return 1;
+}
+
+int SetWindowPos(HWND hwnd, HWND after, int x, int y, int cx, int cy, unsigned int flags)
+{
+    (void)hwnd; (void)after; (void)x; (void)y; (void)cx; (void)cy; (void)flags;
+    return 1;
+}
+
+/* writes the frame as $STUB_SCREEN_DIR/frame-NNNNNN_xX_yY.png */
+int UpdateLayeredWindow(HWND hwnd, HANDLE dst, POINT *pos, SIZE *size, HANDLE src, POINT *srcPos,
+                        unsigned int key, BLENDFUNCTION *blend, unsigned int flags)
+{
+    /* PNG encoder of GDI+ */
+    static const GUID png = { 0x557cf406, 0x1a04, 0x11d3, { 0x9a, 0x73, 0x00, 0x00, 0xf8, 0x1e, 0xf3, 0x2e } };
+    int (*save)(void *, const uint16_t *, const GUID *, void *) =
+        (int (*)(void *, const uint16_t *, const GUID *, void *))gdiplus("GdipSaveImageToFile");
+    const char *dir = getenv("STUB_SCREEN_DIR");
+    char path[1024];
+    uint16_t wpath[1024];
+    stub_dc *s = src;
+    (void)hwnd; (void)dst; (void)size; (void)srcPos; (void)key; (void)blend; (void)flags;
+    if (!s || !s->bitmap || s->bitmap == STOCK_BITMAP || !save) return 0;
+    if (!dir) dir = "/tmp/stub-screen";
+    mkdir(dir, 0777);
+    pthread_mutex_lock(&frame_lock);
+    snprintf(path, sizeof path, "%s/frame-%06d_x%d_y%d.png", dir, ++frame_number, pos ? pos->x : 0, pos ? pos->y : 0);
+    pthread_mutex_unlock(&frame_lock);
+    size_t i;
+    for (i = 0; path[i] && i < 1023; i++) wpath[i] = (unsigned char)path[i];
+    wpath[i] = 0;
+    return save(s->bitmap, wpath, &png, NULL) == 0;
+}
+
+/* ---- the low-level keyboard hook, on the X RECORD extension of $DISPLAY ---- */
+
+#define WH_KEYBOARD_LL 13
+#define WM_KEYDOWN 0x100
+#define WM_KEYUP 0x101
+#define WM_SYSKEYDOWN 0x104
+#define WM_SYSKEYUP 0x105
+
+typedef struct { uint32_t vkCode, scanCode, flags, time; intptr_t dwExtraInfo; } KBDLLHOOKSTRUCT;
+typedef intptr_t (*HOOKPROC)(int code, intptr_t wParam, KBDLLHOOKSTRUCT *lParam);
+
+typedef struct {
+    HOOKPROC proc;
+    Display *control, *data;
+    XRecordContext context;
+    pthread_t thread;
+    int ctrl, alt;
+} stub_hook;
+
+static unsigned int virtual_key(KeySym sym)
+{
+    if (sym >= XK_a && sym <= XK_z) return 'A' + (unsigned int)(sym - XK_a);
+    if (sym >= XK_A && sym <= XK_Z) return 'A' + (unsigned int)(sym - XK_A);
+    if (sym >= XK_0 && sym <= XK_9) return '0' + (unsigned int)(sym - XK_0);
+    if (sym >= XK_F1 && sym <= XK_F24) return 0x70 + (unsigned int)(sym - XK_F1);
+    switch (sym) {
+    case XK_Left: return 0x25;
+    case XK_Up: return 0x26;
+    case XK_Right: return 0x27;
+    case XK_Down: return 0x28;
+    case XK_space: return 0x20;
+    case XK_Return: return 0x0D;
+    case XK_Escape: return 0x1B;
+    case XK_Tab: return 0x09;
+    case XK_BackSpace: return 0x08;
+    case XK_Shift_L: return 0xA0;
+    case XK_Shift_R: return 0xA1;
+    case XK_Control_L: return 0xA2;
+    case XK_Control_R: return 0xA3;
+    case XK_Alt_L: return 0xA4;
+    case XK_Alt_R: return 0xA5;
+    }
+    return 0;
+}
+
+static void record_event(XPointer closure, XRecordInterceptData *data)
+{
+    stub_hook *hook = (stub_hook *)closure;
+    if (data->category == XRecordFromServer && data->data) {
+        int type = data->data[0] & 0x7f;
+        if (type == KeyPress || type == KeyRelease) {
+            KBDLLHOOKSTRUCT k = { 0 };
+            KeySym sym = XkbKeycodeToKeysym(hook->control, data->data[1], 0, 0);
+            int down = (type == KeyPress);
+            k.vkCode = virtual_key(sym);
+            k.scanCode = data->data[1];
+            k.time = (uint32_t)data->server_time;
+            if (k.vkCode == 0xA2 || k.vkCode == 0xA3) hook->ctrl = down;
+            if (k.vkCode == 0xA4 || k.vkCode == 0xA5) hook->alt = down;
+            if (k.vkCode) {
+                /* as on Windows: a key with Alt (and without Ctrl) is a system key */
+                int sys = hook->alt && !hook->ctrl;
+                hook->proc(0, down ? (sys ? WM_SYSKEYDOWN : WM_KEYDOWN) : (sys ? WM_SYSKEYUP : WM_KEYUP), &k);
+            }
+        }
+    }
+    XRecordFreeData(data);
+}
+
+static void *record_thread(void *arg)
+{
+    stub_hook *hook = arg;
+    XRecordEnableContext(hook->data, hook->context, record_event, (XPointer)hook);
+    return NULL;
+}
+
+HANDLE SetWindowsHookExA(int id, HOOKPROC proc, HANDLE module, unsigned int thread)
+{
+    (void)module; (void)thread;
+    if (id != WH_KEYBOARD_LL || !proc) return NULL;
+    stub_hook *hook = calloc(1, sizeof *hook);
+    int major, minor;
+    XRecordClientSpec clients = XRecordAllClients;
+    XRecordRange *range;
+    if (!hook) return NULL;
+    hook->proc = proc;
+    XInitThreads();
+    hook->control = XOpenDisplay(NULL);
+    hook->data = XOpenDisplay(NULL);
+    if (!hook->control || !hook->data || !XRecordQueryVersion(hook->control, &major, &minor)) goto fail;
+    range = XRecordAllocRange();
+    if (!range) goto fail;
+    range->device_events.first = KeyPress;
+    range->device_events.last = KeyRelease;
+    hook->context = XRecordCreateContext(hook->control, 0, &clients, 1, &range, 1);
+    XFree(range);
+    if (!hook->context) goto fail;
+    XSync(hook->control, False);
+    if (pthread_create(&hook->thread, NULL, record_thread, hook) != 0) goto fail;
+    return hook;
+fail:
+    if (hook->control) XCloseDisplay(hook->control);
+    if (hook->data) XCloseDisplay(hook->data);
+    free(hook);
+    return NULL;
+}
+
+intptr_t CallNextHookEx(HANDLE hook, int code, intptr_t wParam, KBDLLHOOKSTRUCT *lParam)
+{
+    (void)hook; (void)code; (void)wParam; (void)lParam;
+    return 0;
+}
+
+int UnhookWindowsHookEx(HANDLE handle)
+{
+    stub_hook *hook = handle;
+    if (!hook) return 0;
+    XRecordDisableContext(hook->control, hook->context);
+    XSync(hook->control, False);
+    pthread_join(hook->thread, NULL);
+    XRecordFreeContext(hook->control, hook->context);
+    XCloseDisplay(hook->data);
+    XCloseDisplay(hook->control);
+    free(hook);
+    return 1;
+}

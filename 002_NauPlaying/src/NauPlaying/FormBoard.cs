@@ -306,7 +306,7 @@ namespace NauPlaying
                     break;
                 // Any other mode never scrolls, even when the text is too long.
                 default:
-                    _animations.Add(new StopAnimation(settings.ScrollStopTime, settings.NoneScrollStopTime));
+                    _animations.Add(new StopAnimation(settings.NoneScrollStopTime, settings.StepTime));
                     break;
             }
 

@@ -730,7 +730,7 @@ namespace NauPlaying.Skin
                         });
                         break;
                     }
-                case BackImageMode.HorizontalGraduation2:
+                case BackImageMode.HorizontalGraduation3:
                     {
                         ColorF slope = calcColorSlope(size.Width);
 
@@ -753,7 +753,7 @@ namespace NauPlaying.Skin
                         });
                         break;
                     }
-                case BackImageMode.HorizontalGraduation3:
+                case BackImageMode.HorizontalGraduation2:
                     {
                         ColorF slope = calcColorSlope(size.Width);
 
