@@ -1,7 +1,11 @@
 using System;
 using System.IO;
+using System.Drawing;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using NauPlaying.NeuralZone;
+using NauPlaying.Skin;
 using PluginBase;
 using Xunit;
 
@@ -18,6 +22,7 @@ namespace NauPlaying.Tests
             try
             {
                 if (args[0] == "manager") Manager(args[1], args[2]);
+                if (args[0] == "config") Config();
                 Console.WriteLine("HARNESS OK");
                 return 0;
             }
@@ -90,5 +95,88 @@ namespace NauPlaying.Tests
             Assert.False(AppMonitorPluginManager.IsValid);
             Assert.False(Directory.Exists(cache));
         }
-    }
+    
+        static T Find<T>(Control parent, Func<T, bool> match) where T : Control
+        {
+            return parent.Controls.OfType<T>().Where(match).Concat(parent.Controls.Cast<Control>().Select(c => Find(c, match))).FirstOrDefault(c => c != null);
+        }
+
+        /// <summary>A click as the button raises it (PerformClick skips a button Mono finds unselectable).</summary>
+        static void Click(Button button)
+        {
+            typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Clicks a button of the dialog while a timer answers the modal dialog it opens.</summary>
+        static void ClickAnswering<T>(Form form, string button, Action<T> answer) where T : Form
+        {
+            var timer = new System.Windows.Forms.Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (dialog != null && dialog.Visible)
+                {
+                    timer.Stop();
+                    answer(dialog);
+                }
+            };
+            timer.Start();
+            Click(Find<Button>(form, b => b.Text == button));
+            timer.Dispose();
+        }
+
+        /// <summary>The settings dialog: region editor, save skin, clamping on OK.</summary>
+        static void Config()
+        {
+            string saved = System.IO.Path.Combine(Generic.SkinFolderpath, "HarnessSkin");
+            if (System.IO.Directory.Exists(saved)) System.IO.Directory.Delete(saved, true);
+            var app = new AppSetting();
+            app.StepTime = 5;
+            app.BoardAlpah = 3.0f;
+            app.IntroFadeTime = 20000;
+            var skin = new SkinSetting();
+            skin.SkinTitle = "Harness skin";
+            skin.BoardSize = new Size(200, 80);
+            using (var form = new FormConfig())
+            {
+                form.AppSetting = app;
+                form.SkinSetting = skin;
+                form.Show();
+
+                // The region editor's result is written back into the dialog's skin setting.
+                ClickAnswering<FormRegionEditor>(form, "領域編集...", editor =>
+                {
+                    Assert.Equal(new Size(200, 80), editor.BoardSize);
+                    editor.ArtworkDispRect = new Rectangle(150, 10, 90, 60);
+                    editor.TextDispRect = new Rectangle(60, 0, 140, 80);
+                    editor.DialogResult = DialogResult.OK;
+                });
+                Assert.Equal(new Rectangle(150, 10, 90, 60), form.SkinSetting.ArtworkDispRect);
+                Assert.Equal(new Rectangle(60, 0, 140, 80), form.SkinSetting.TextDispRect);
+
+                // The skin is saved under skin/NAME, and found again.
+                ClickAnswering<FormInputSkinFoldername>(form, "スキン保存...", dialog =>
+                {
+                    Find<TextBox>(dialog, t => true).Text = "HarnessSkin";
+                    Click(Find<Button>(dialog, b => b.DialogResult == DialogResult.OK));
+                    dialog.DialogResult = DialogResult.OK;
+                });
+                var manager = new SkinManager();
+                manager.SeachSkinFiles(Generic.SkinFolderpath);
+                Assert.Contains(Enumerable.Range(0, manager.Count).Select(i => manager[i]), i => i.SkinSetting.SkinTitle == "Harness skin" && i.Fullpath.Contains("HarnessSkin"));
+                using (var dialog = new FormInputSkinFoldername())
+                {
+                    Assert.Contains(Find<ListBox>(dialog, l => true).Items.Cast<string>(), i => i.Contains("HarnessSkin"));
+                }
+
+                // OK brings the values into the ranges their descriptions give.
+                Click(Find<Button>(form, b => b.Text == "OK"));
+                Assert.Equal(10, form.AppSetting.StepTime);
+                Assert.Equal(1.0f, form.AppSetting.BoardAlpah);
+                Assert.Equal(10000, form.AppSetting.IntroFadeTime);
+                Assert.Equal(new Rectangle(150, 10, 50, 50), form.SkinSetting.ArtworkDispRect);
+            }
+        }
+}
 }

@@ -17,9 +17,12 @@ namespace NauPlaying.Tests
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process p = Process.Start(psi))
             {
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
+                var output = p.StandardOutput.ReadToEndAsync();
+                if (!p.WaitForExit(120000))
+                {
+                    p.Kill();
+                }
+                return output.Result;
             }
         }
 
@@ -35,5 +38,15 @@ namespace NauPlaying.Tests
                 Assert.True(output.Contains("HARNESS OK"), output);
             }
         }
-    }
+    
+        [Fact]
+        public void SettingsDialogEditsSavesAndClamps()
+        {
+            using (var player = new StubPlayer("iTunes"))
+            {
+                string output = RunHarness(player, "config");
+                Assert.True(output.Contains("HARNESS OK"), output);
+            }
+        }
+}
 }

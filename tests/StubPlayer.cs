@@ -85,7 +85,7 @@ namespace NauPlaying.Tests
         public void Dispose()
         {
             Run("quit");
-            Directory.Delete(Path.Combine(Dir, _name), true);
+            if (Directory.Exists(Path.Combine(Dir, _name))) Directory.Delete(Path.Combine(Dir, _name), true);
         }
     }
 }

@@ -20,6 +20,7 @@ namespace NauPlaying
 		[PropertyDisplayName("01 : 表示位置")]
         [Category("01 : 表示設定")]
 		[Description("ボード表示位置")]
+		[Editor(typeof(EditorBoardLocate), typeof(UITypeEditor))]
 		public Point BoardLocation { get; set; }
 
 		[PropertyDisplayName("02 : 表示フォーマット")]
@@ -40,6 +41,7 @@ namespace NauPlaying
 		[PropertyDisplayName("05 : 標準アートワーク")]
         [Category("01 : 表示設定")]
 		[Description("アートワークが存在しない場合の表示イメージファイル名を設定します。\n（使用しない場合は空にしてください。アプリケーションが用意する標準のイメージを使用します。）")]
+		[Editor(typeof(EditorFileOpen), typeof(UITypeEditor))]
 		public string NoneArtworkImageFilename { get; set; }
 
 		[PropertyDisplayName("06 : 標準アートワークの使用/不使用")]
@@ -50,11 +52,13 @@ namespace NauPlaying
 		[PropertyDisplayName("07 : iTunes 表示位置")]
 		[Category("01 : 表示設定")]
 		[Description("iTunes ボード表示位置\n「09 : プレーヤでの表示位置の切り替え」=true で有効です。 false の場合は、「01 : 表示位置」が使用されます。")]
+		[Editor(typeof(EditorBoardLocate), typeof(UITypeEditor))]
 		public Point iTunesBoardLocation { get; set; }
 
 		[PropertyDisplayName("08 : Winamp 表示位置")]
 		[Category("01 : 表示設定")]
 		[Description("Winamp ボード表示位置\n「09 : プレーヤでの表示位置の切り替え」=true で有効です。 false の場合は、「01 : 表示位置」が使用されます。")]
+		[Editor(typeof(EditorBoardLocate), typeof(UITypeEditor))]
 		public Point WinampBoardLocation { get; set; }
 
 		[PropertyDisplayName("09 : プレーヤでの表示位置の切り替え")]
@@ -218,7 +222,7 @@ namespace NauPlaying
 
 		[PropertyDisplayName("05 : 音量を上げる")]
 		[Category("04 : ショートカットキー設定")]
-		[Description("音量を下げる\n（無効にしたい場合は「None」と設定（入力）してください。）")]
+		[Description("音量を上げる\n（無効にしたい場合は「None」と設定（入力）してください。）")]
         [XmlIgnore]
 		public Keys VolumeUpSCKey { get; set; }
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
@@ -230,7 +234,7 @@ namespace NauPlaying
 
 		[PropertyDisplayName("06 : 音量を下げる")]
 		[Category("04 : ショートカットキー設定")]
-		[Description("音量を上げる\n（無効にしたい場合は「None」と設定（入力）してください。）")]
+		[Description("音量を下げる\n（無効にしたい場合は「None」と設定（入力）してください。）")]
         [XmlIgnore]
 		public Keys VolumeDownSCKey { get; set; }
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
