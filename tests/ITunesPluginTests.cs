@@ -7,19 +7,6 @@ namespace NauPlaying.Tests
 {
     public class ITunesPluginTests
     {
-        static bool WaitEvent(IAppMonitorPlugin plugin, AppMonitorEvent wanted)
-        {
-            return StubPlayer.WaitFor(() =>
-            {
-                AppMonitorEvent e;
-                while ((e = plugin.PopAppMonitorEvent()) != AppMonitorEvent.None)
-                {
-                    if (e == wanted) return true;
-                }
-                return false;
-            });
-        }
-
         [Fact]
         public void MonitorsAndControlsTheStandInITunes()
         {
@@ -28,7 +15,7 @@ namespace NauPlaying.Tests
             {
                 // With no iTunes process the plug-in never connects.
                 Assert.True(plugin.StartMonitor(100, 0));
-                Assert.False(WaitEvent(plugin, AppMonitorEvent.Connect));
+                Assert.False(StubPlayer.WaitEvent(plugin, AppMonitorEvent.Connect));
                 plugin.StopMonitor();
 
                 string art = Path.Combine(player.Dir, "art.png");
@@ -37,10 +24,10 @@ namespace NauPlaying.Tests
                              "/m/b.mp3\tTwo\tA2\tAl2\t2\t180\t" + art,
                              "/m/c.mp3\tThree\tA3\tAl3\t3\t240\t");
                 Assert.True(plugin.StartMonitor(100, 0));
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.Connect));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.Connect));
 
                 player.Run("next");
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
                 TrackInfo info = plugin.CurrentTrackInfo;
                 Assert.Equal(new[] { "Two", "A2", "Al2", "2" }, new[] { info.Name, info.Artist, info.Album, info.TrackNo });
                 Assert.Equal(180, info.Duration);
@@ -80,7 +67,7 @@ namespace NauPlaying.Tests
                 Assert.True(plugin.StartMonitor(100, 0));
                 // A second start while the monitor runs is refused.
                 Assert.False(plugin.StartMonitor(100, 0));
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.Connect));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.Connect));
 
                 // A track that cannot be read gives no track info, and the error event carries
                 // the exception.

@@ -82,6 +82,20 @@ namespace NauPlaying.Tests
             return condition();
         }
 
+        /// <summary>Pops the plug-in's events until the wanted one comes (true) or time runs out.</summary>
+        public static bool WaitEvent(PluginBase.IAppMonitorPlugin plugin, PluginBase.AppMonitorEvent wanted)
+        {
+            return WaitFor(() =>
+            {
+                PluginBase.AppMonitorEvent e;
+                while ((e = plugin.PopAppMonitorEvent()) != PluginBase.AppMonitorEvent.None)
+                {
+                    if (e == wanted) return true;
+                }
+                return false;
+            });
+        }
+
         public void Dispose()
         {
             Run("quit");

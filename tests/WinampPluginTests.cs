@@ -7,19 +7,6 @@ namespace NauPlaying.Tests
 {
     public class WinampPluginTests
     {
-        static bool WaitEvent(IAppMonitorPlugin plugin, AppMonitorEvent wanted)
-        {
-            return StubPlayer.WaitFor(() =>
-            {
-                AppMonitorEvent e;
-                while ((e = plugin.PopAppMonitorEvent()) != AppMonitorEvent.None)
-                {
-                    if (e == wanted) return true;
-                }
-                return false;
-            });
-        }
-
         static string Track(string dir, string file, string title, int no)
         {
             return string.Format("{0}\t{1}\tArtist{2}\tAlbum\t{2}\t{3}\t", Path.Combine(dir, file), title, no, 100 + no);
@@ -35,10 +22,10 @@ namespace NauPlaying.Tests
                 player.Start(Track(player.Dir, "a.mp3", "One", 1), Track(player.Dir, "b.mp3", "Two", 2), Track(player.Dir, "c.mp3", "Three", 3));
                 plugin.Init(null);
                 Assert.True(plugin.StartMonitor(100, 0));
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.Connect));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.Connect));
 
                 player.Run("next");
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
                 TrackInfo info = plugin.CurrentTrackInfo;
                 Assert.Equal(new[] { Path.Combine(player.Dir, "b.mp3"), "Two", "Artist2", "Album", "2" }, new[] { info.FilePath, info.Name, info.Artist, info.Album, info.TrackNo });
                 Assert.Equal(102, info.Duration);
@@ -61,15 +48,15 @@ namespace NauPlaying.Tests
                 Assert.True(plugin.ControlPlayer(PlayerControl.Pause));
                 Assert.Equal("stopped", player.Status("status"));
                 Assert.True(plugin.ControlPlayer(PlayerControl.Play));
-                WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack);
+                StubPlayer.WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack);
 
                 player.Run("stop");
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.StopPlayingTrack));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.StopPlayingTrack));
                 player.Run("play");
                 Assert.True(plugin.ControlPlayer(PlayerControl.Stop));
                 Assert.Equal("stopped", player.Status("status"));
                 player.Run("quit");
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.Disconnect));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.Disconnect));
                 plugin.StopMonitor();
             }
         }
@@ -90,15 +77,15 @@ namespace NauPlaying.Tests
                 // Init seeds the current track, so the track already playing raises no change.
                 plugin.Init(null);
                 Assert.True(plugin.StartMonitor(100, 0));
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.Connect));
-                Assert.False(WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.Connect));
+                Assert.False(StubPlayer.WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
                 Assert.EndsWith("a.jpg", plugin.CurrentTrackInfo.ArtworkFilepath);
 
                 // A change is told by the file name: the next entry is the same file.
                 player.Run("next");
-                Assert.False(WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
+                Assert.False(StubPlayer.WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
                 player.Run("next");
-                Assert.True(WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
+                Assert.True(StubPlayer.WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack));
 
                 string[] expected = { "Album.gif", "cover.bmp", "folder.png", "front.png", "" };
                 File.Delete(Path.Combine(dir, "a.jpg"));
