@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace NauPlaying.Tests
@@ -46,6 +47,79 @@ namespace NauPlaying.Tests
             {
                 string output = RunHarness(player, "config");
                 Assert.True(output.Contains("HARNESS OK"), output);
+            }
+        }
+
+        static void Key(string key)
+        {
+            using (Process p = Process.Start("xdotool", "key " + key)) p.WaitForExit();
+        }
+
+        static int Frames(string dir)
+        {
+            return Directory.Exists(dir) ? Directory.GetFiles(dir).Length : 0;
+        }
+
+        /// <summary>The program as a user starts it, beside a stand-in iTunes, driven by shortcut keys.</summary>
+        [Fact]
+        public void ProgramShowsTheBoardAndObeysShortcutKeys()
+        {
+            using (var player = new StubPlayer("iTunes"))
+            {
+                // A copy of the program's folder, so that its settings and log stay the test's own.
+                string app = Path.Combine(player.Dir, "app");
+                string built = Path.Combine(StubPlayer.Root, "002_NauPlaying", "src", "NauPlaying", "bin", "Debug");
+                foreach (string file in Directory.GetFiles(built, "*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(app, file.Substring(built.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
+                if (Directory.Exists(Path.Combine(app, "plugins", "cache"))) Directory.Delete(Path.Combine(app, "plugins", "cache"), true);
+                File.WriteAllText(Path.Combine(app, "app_setting.xml"), "<AppSetting><EnableShortcutKey>true</EnableShortcutKey>"
+                    + "<NextSCKeyAsString>F8</NextSCKeyAsString><NotiftPlayingTrackInfoSCKeyAsString>F9</NotiftPlayingTrackInfoSCKeyAsString>"
+                    + "<SwitchNotifySCKeyAsString>F10</SwitchNotifySCKeyAsString><VolumeDownSCKeyAsString>F11</VolumeDownSCKeyAsString></AppSetting>");
+                player.Start("/m/a.mp3\tOne\tA\tB\t1\t200\t", "/m/b.mp3\tTwo\tA\tB\t2\t200\t", "/m/c.mp3\tThree\tA\tB\t3\t200\t");
+                string screen = Path.Combine(player.Dir, "screen");
+
+                var psi = new ProcessStartInfo("mono", "NauPlaying.exe");
+                psi.WorkingDirectory = app;
+                psi.UseShellExecute = false;
+                psi.EnvironmentVariables["STUB_PLAYER_DIR"] = player.Dir;
+                psi.EnvironmentVariables["STUB_SCREEN_DIR"] = screen;
+                psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+                using (Process program = Process.Start(psi))
+                {
+                    try
+                    {
+                        // Once the plug-in has connected, a track change shows the board.
+                        Assert.True(StubPlayer.WaitFor(() => { player.Run("next"); return StubPlayer.WaitFor(() => Frames(screen) > 0, 1500); }, 20000));
+                        // The plug-in runs from its shadow copies.
+                        Assert.True(Directory.Exists(Path.Combine(app, "plugins", "cache")));
+
+                        // Shortcut keys through the keyboard hook: next, volume down, re-notify.
+                        string index = player.Status("index");
+                        Key("F8");
+                        Assert.True(StubPlayer.WaitFor(() => player.Status("index") != index));
+                        Key("F11");
+                        Assert.True(StubPlayer.WaitFor(() => player.Status("volume") == "95"));
+                        Thread.Sleep(4000);
+                        Directory.Delete(screen, true);
+                        Key("F9");
+                        Assert.True(StubPlayer.WaitFor(() => Frames(screen) > 0));
+
+                        // Notify off: a track change shows no board.
+                        Key("F10");
+                        Thread.Sleep(4000);
+                        Directory.Delete(screen, true);
+                        player.Run("next");
+                        Assert.False(StubPlayer.WaitFor(() => Frames(screen) > 0, 3000));
+                    }
+                    finally
+                    {
+                        program.Kill();
+                    }
+                }
             }
         }
 }
