@@ -64,6 +64,7 @@ namespace NauPlaying
 			_colorSelectBox_TextColor1.BackColorChanged += delegate { UpdateFromBoxes(); };
 			_colorSelectBox_TextColor2.SetBounds(36, 4, 28, 28);
 			_colorSelectBox_TextColor2.BackColorChanged += delegate { UpdateFromBoxes(); };
+			_fontSelectBox.AutoScaleMode = AutoScaleMode.None;
 			_fontSelectBox.SetBounds(68, 4, 480, 60);
 			_fontSelectBox.FontChanged += delegate { UpdateFromBoxes(); };
 			Panel boxes = new Panel();
