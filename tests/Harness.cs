@@ -35,21 +35,17 @@ namespace NauPlaying.Tests
 
         static bool WaitEvent(AppMonitorEvent wanted)
         {
-            return StubPlayer.WaitFor(() =>
+            return StubPlayer.WaitEvent(() =>
             {
                 AppMonitorEvent e;
-                while (AppMonitorPluginManager.PopAppMonitorEvent(out e))
-                {
-                    if (e == wanted) return true;
-                }
-                return false;
-            }, 8000);
+                AppMonitorPluginManager.PopAppMonitorEvent(out e);
+                return e;
+            }, wanted, 8000);
         }
 
         static void Player(string name, string command)
         {
-            var p = System.Diagnostics.Process.Start("bash", Path.Combine(StubPlayer.Root, "stubs", "player") + " " + command + " " + name);
-            p.WaitForExit();
+            new StubPlayer(name, Environment.GetEnvironmentVariable("STUB_PLAYER_DIR")).Run(command);
         }
 
         /// <summary>The manager with both stand-in players running (started by the test).</summary>

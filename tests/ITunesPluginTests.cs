@@ -36,14 +36,7 @@ namespace NauPlaying.Tests
                     Assert.Equal(Color.Green.ToArgb(), image.GetPixel(0, 0).ToArgb());
                 }
 
-                Assert.True(plugin.ControlPlayer(PlayerControl.Next));
-                Assert.Equal("2", player.Status("index"));
-                Assert.True(plugin.ControlPlayer(PlayerControl.Prev));
-                Assert.Equal("1", player.Status("index"));
-                Assert.True(plugin.ControlPlayer(PlayerControl.SwitchPlay));
-                Assert.Equal("paused", player.Status("status"));
-                Assert.True(plugin.ControlPlayer(PlayerControl.Play));
-                Assert.Equal("playing", player.Status("status"));
+                player.AssertControls(plugin);
                 Assert.True(plugin.ControlPlayer(PlayerControl.Pause));
                 Assert.Equal("paused", player.Status("status"));
                 plugin.SoundVolume = 40;

@@ -82,18 +82,36 @@ namespace NauPlaying.Tests
             return condition();
         }
 
-        /// <summary>Pops the plug-in's events until the wanted one comes (true) or time runs out.</summary>
-        public static bool WaitEvent(PluginBase.IAppMonitorPlugin plugin, PluginBase.AppMonitorEvent wanted)
+        /// <summary>Pops events (None when there is none) until the wanted one comes (true) or time runs out.</summary>
+        public static bool WaitEvent(Func<PluginBase.AppMonitorEvent> pop, PluginBase.AppMonitorEvent wanted, int ms = 5000)
         {
             return WaitFor(() =>
             {
                 PluginBase.AppMonitorEvent e;
-                while ((e = plugin.PopAppMonitorEvent()) != PluginBase.AppMonitorEvent.None)
+                while ((e = pop()) != PluginBase.AppMonitorEvent.None)
                 {
                     if (e == wanted) return true;
                 }
                 return false;
-            });
+            }, ms);
+        }
+
+        public static bool WaitEvent(PluginBase.IAppMonitorPlugin plugin, PluginBase.AppMonitorEvent wanted)
+        {
+            return WaitEvent(plugin.PopAppMonitorEvent, wanted);
+        }
+
+        /// <summary>Next, Prev, SwitchPlay and Play through the plug-in act on this player (playing, at index 1).</summary>
+        public void AssertControls(PluginBase.IAppMonitorPlugin plugin)
+        {
+            Assert.True(plugin.ControlPlayer(PluginBase.PlayerControl.Next));
+            Assert.Equal("2", Status("index"));
+            Assert.True(plugin.ControlPlayer(PluginBase.PlayerControl.Prev));
+            Assert.Equal("1", Status("index"));
+            Assert.True(plugin.ControlPlayer(PluginBase.PlayerControl.SwitchPlay));
+            Assert.Equal("paused", Status("status"));
+            Assert.True(plugin.ControlPlayer(PluginBase.PlayerControl.Play));
+            Assert.Equal("playing", Status("status"));
         }
 
         public void Dispose()

@@ -31,14 +31,7 @@ namespace NauPlaying.Tests
                 Assert.Equal(102, info.Duration);
                 Assert.Equal(Path.Combine(player.Dir, "cover.jpg"), Path.GetFullPath(info.ArtworkFilepath.Replace('\\', '/')));
 
-                Assert.True(plugin.ControlPlayer(PlayerControl.Next));
-                Assert.Equal("2", player.Status("index"));
-                Assert.True(plugin.ControlPlayer(PlayerControl.Prev));
-                Assert.Equal("1", player.Status("index"));
-                Assert.True(plugin.ControlPlayer(PlayerControl.SwitchPlay));
-                Assert.Equal("paused", player.Status("status"));
-                Assert.True(plugin.ControlPlayer(PlayerControl.Play));
-                Assert.Equal("playing", player.Status("status"));
+                player.AssertControls(plugin);
                 plugin.SoundVolume = 45;
                 Assert.Equal("45", player.Status("volume"));
                 Assert.Equal(45, plugin.SoundVolume);

@@ -67,11 +67,7 @@ namespace iTunesLib
 
         public IITTrack CurrentTrack
         {
-            get
-            {
-                string[] list = File.ReadAllLines(Path.Combine(_dir, "playlist"));
-                return new iTunesTrack(list[ReadState().Index].Split('\t'));
-            }
+            get { return ReadState().CurrentTrack(); }
         }
 
         public void Play()
@@ -86,12 +82,12 @@ namespace iTunesLib
 
         public void NextTrack()
         {
-            Update(s => { s.Index = (s.Index + 1) % s.Count; s.Position = 0; });
+            Update(s => { s.Index = (s.Index + 1) % s.Tracks.Length; s.Position = 0; });
         }
 
         public void PreviousTrack()
         {
-            Update(s => { s.Index = (s.Index + s.Count - 1) % s.Count; s.Position = 0; });
+            Update(s => { s.Index = (s.Index + s.Tracks.Length - 1) % s.Tracks.Length; s.Position = 0; });
         }
 
         static void Watch(object weak)
@@ -127,11 +123,11 @@ namespace iTunesLib
                 bool wasPlaying = _lastStatus == "playing";
                 if (playing && (!wasPlaying || state.Index != _lastIndex))
                 {
-                    Raise(() => { if (OnPlayerPlayEvent != null) OnPlayerPlayEvent(CurrentTrack); });
+                    Raise(() => { if (OnPlayerPlayEvent != null) OnPlayerPlayEvent(state.CurrentTrack()); });
                 }
                 else if (!playing && wasPlaying)
                 {
-                    Raise(() => { if (OnPlayerStopEvent != null) OnPlayerStopEvent(CurrentTrack); });
+                    Raise(() => { if (OnPlayerStopEvent != null) OnPlayerStopEvent(state.CurrentTrack()); });
                 }
                 _lastIndex = state.Index;
                 _lastStatus = state.Status;
@@ -177,7 +173,8 @@ namespace iTunesLib
         public int Volume;
         /// <summary>Milliseconds into the track, now.</summary>
         public long Position;
-        public int Count;
+        /// <summary>The playlist's lines.</summary>
+        public string[] Tracks;
 
         static long Now()
         {
@@ -187,19 +184,23 @@ namespace iTunesLib
         public static PlayerStateData Read(string dir)
         {
             string[] f = File.ReadAllText(Path.Combine(dir, "state")).Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            string[] list = File.ReadAllLines(Path.Combine(dir, "playlist"));
             PlayerStateData s = new PlayerStateData();
+            s.Tracks = File.ReadAllLines(Path.Combine(dir, "playlist"));
             s.Index = int.Parse(f[0]);
             s.Status = f[1];
             s.Volume = int.Parse(f[2]);
             s.Position = long.Parse(f[3]);
-            s.Count = list.Length;
             if (s.Status == "playing")
             {
-                long length = long.Parse(list[s.Index].Split('\t')[5]) * 1000;
+                long length = s.CurrentTrack().Duration * 1000L;
                 s.Position = Math.Min(length, s.Position + Now() - long.Parse(f[4]));
             }
             return s;
+        }
+
+        public iTunesTrack CurrentTrack()
+        {
+            return new iTunesTrack(Tracks[Index].Split('\t'));
         }
 
         public void Write(string dir)

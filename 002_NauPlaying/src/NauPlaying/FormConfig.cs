@@ -237,9 +237,10 @@ namespace NauPlaying
 		{
 			AppSetting app = AppSetting;
 			Rectangle screen = SystemInformation.VirtualScreen;
-			app.BoardLocation = Generic.ModifyingPoint(app.BoardLocation, screen.Left, screen.Right - 1, screen.Top, screen.Bottom - 1);
-			app.iTunesBoardLocation = Generic.ModifyingPoint(app.iTunesBoardLocation, screen.Left, screen.Right - 1, screen.Top, screen.Bottom - 1);
-			app.WinampBoardLocation = Generic.ModifyingPoint(app.WinampBoardLocation, screen.Left, screen.Right - 1, screen.Top, screen.Bottom - 1);
+			Func<Point, Point> onScreen = pt => Generic.ModifyingPoint(pt, screen.Left, screen.Right - 1, screen.Top, screen.Bottom - 1);
+			app.BoardLocation = onScreen(app.BoardLocation);
+			app.iTunesBoardLocation = onScreen(app.iTunesBoardLocation);
+			app.WinampBoardLocation = onScreen(app.WinampBoardLocation);
 			app.BoardAlpah = Generic.ModifyinFloatValue(app.BoardAlpah, 0.0f, 1.0f);
 			app.OutlineWidth = Generic.ModifyinIntValue(app.OutlineWidth, 1, 10);
 			app.FadeinTime = Generic.ModifyinIntValue(app.FadeinTime, 0, 10000);

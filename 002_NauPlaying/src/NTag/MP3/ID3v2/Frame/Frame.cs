@@ -117,15 +117,21 @@ namespace NTag.MP3.ID3v2.Frame
 		/// <returns>終端の位置 (無ければ data.Length)</returns>
 		protected static int FindTerminator(byte[] data, int start, ID3v2.TextCode code)
 		{
-			bool wide = (code == ID3v2.TextCode.UTF16 || code == ID3v2.TextCode.UTF16BE);
-			for (int i = start; i < data.Length; i += (wide ? 2 : 1))
+			int size = TerminatorSize(code);
+			for (int i = start; i < data.Length; i += size)
 			{
-				if (data[i] == 0 && (!wide || (i + 1 < data.Length && data[i + 1] == 0)))
+				if (data[i] == 0 && (size == 1 || (i + 1 < data.Length && data[i + 1] == 0)))
 				{
 					return i;
 				}
 			}
 			return data.Length;
+		}
+
+		/// <summary>文字コードに応じた終端のバイト数 (UTF-16 は 2、その他は 1)</summary>
+		protected static int TerminatorSize(ID3v2.TextCode code)
+		{
+			return (code == ID3v2.TextCode.UTF16 || code == ID3v2.TextCode.UTF16BE) ? 2 : 1;
 		}
 
 		/// <summary>文字列を指定の文字コードで取り出す (UTF-16 は BOM で判別)</summary>

@@ -25,7 +25,7 @@ namespace NTag.MP3.ID3v2.Frame
 				return null;
 			}
 			int descEnd = FindTerminator(Data, descStart, code);
-			int picStart = descEnd + ((code == ID3v2.TextCode.UTF16 || code == ID3v2.TextCode.UTF16BE) ? 2 : 1);
+			int picStart = descEnd + TerminatorSize(code);
 			if (picStart >= Data.Length)
 			{
 				return null;

@@ -24,7 +24,7 @@ namespace NTag.MP3.ID3v2.Frame
 				return "";
 			}
 			int end = FindTerminator(Data, 4, code);
-			int start = end + ((code == ID3v2.TextCode.UTF16 || code == ID3v2.TextCode.UTF16BE) ? 2 : 1);
+			int start = end + TerminatorSize(code);
 			if (start >= Data.Length)
 			{
 				return "";
