@@ -60,9 +60,37 @@ namespace NauPlaying.Tests
             return Directory.Exists(dir) ? Directory.GetFiles(dir).Length : 0;
         }
 
-        /// <summary>The program as a user starts it, beside a stand-in iTunes, driven by shortcut keys.</summary>
+        /// <summary>Starts the program from its folder, as the README does.</summary>
+        static Process StartProgram(StubPlayer player, string app, string screen)
+        {
+            var psi = new ProcessStartInfo("mono", "NauPlaying.exe");
+            psi.WorkingDirectory = app;
+            psi.UseShellExecute = false;
+            psi.EnvironmentVariables["STUB_PLAYER_DIR"] = player.Dir;
+            psi.EnvironmentVariables["STUB_SCREEN_DIR"] = screen;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            return Process.Start(psi);
+        }
+
+        /// <summary>Once the plug-in has connected, a track change shows the board.</summary>
+        static void AssertBoardOnTrackChange(StubPlayer player, string screen)
+        {
+            Assert.True(StubPlayer.WaitFor(() => { player.Run("next"); return StubPlayer.WaitFor(() => Frames(screen) > 0, 1500); }, 20000));
+        }
+
+        /// <summary>Exit as a user does: the tray icon's menu (trayer at the top right, see .ci/run), 終了(&amp;X).</summary>
+        static void AssertExitFromTray(Process program, string app)
+        {
+            using (Process p = Process.Start("xdotool", "mousemove 1266 13 click 3")) p.WaitForExit();
+            Thread.Sleep(1000);
+            Key("x");
+            Assert.True(program.WaitForExit(10000), "the program did not end");
+            Assert.False(Directory.Exists(Path.Combine(app, "plugins", "cache")));
+        }
+
+        /// <summary>The program as a user starts it, beside a stand-in iTunes, driven by shortcut keys and ended from the tray, three times.</summary>
         [Fact]
-        public void ProgramShowsTheBoardAndObeysShortcutKeys()
+        public void ProgramShowsTheBoardObeysShortcutKeysAndExits()
         {
             using (var player = new StubPlayer("iTunes"))
             {
@@ -82,42 +110,48 @@ namespace NauPlaying.Tests
                 player.Start("/m/a.mp3\tOne\tA\tB\t1\t200\t", "/m/b.mp3\tTwo\tA\tB\t2\t200\t", "/m/c.mp3\tThree\tA\tB\t3\t200\t");
                 string screen = Path.Combine(player.Dir, "screen");
 
-                var psi = new ProcessStartInfo("mono", "NauPlaying.exe");
-                psi.WorkingDirectory = app;
-                psi.UseShellExecute = false;
-                psi.EnvironmentVariables["STUB_PLAYER_DIR"] = player.Dir;
-                psi.EnvironmentVariables["STUB_SCREEN_DIR"] = screen;
-                psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-                using (Process program = Process.Start(psi))
+                for (int round = 0; round < 3; round++)
                 {
-                    try
+                    if (Directory.Exists(screen)) Directory.Delete(screen, true);
+                    using (Process program = StartProgram(player, app, screen))
                     {
-                        // Once the plug-in has connected, a track change shows the board.
-                        Assert.True(StubPlayer.WaitFor(() => { player.Run("next"); return StubPlayer.WaitFor(() => Frames(screen) > 0, 1500); }, 20000));
-                        // The plug-in runs from its shadow copies.
-                        Assert.True(Directory.Exists(Path.Combine(app, "plugins", "cache")));
+                        try
+                        {
+                            AssertBoardOnTrackChange(player, screen);
+                            if (round == 0)
+                            {
+                                // The plug-in runs from its shadow copies.
+                                Assert.True(Directory.Exists(Path.Combine(app, "plugins", "cache")));
 
-                        // Shortcut keys through the keyboard hook: next, volume down, re-notify.
-                        string index = player.Status("index");
-                        Key("F8");
-                        Assert.True(StubPlayer.WaitFor(() => player.Status("index") != index));
-                        Key("F11");
-                        Assert.True(StubPlayer.WaitFor(() => player.Status("volume") == "95"));
-                        Thread.Sleep(4000);
-                        Directory.Delete(screen, true);
-                        Key("F9");
-                        Assert.True(StubPlayer.WaitFor(() => Frames(screen) > 0));
+                                // Shortcut keys through the keyboard hook: next, volume down, re-notify.
+                                string index = player.Status("index");
+                                Key("F8");
+                                Assert.True(StubPlayer.WaitFor(() => player.Status("index") != index));
+                                Key("F11");
+                                Assert.True(StubPlayer.WaitFor(() => player.Status("volume") == "95"));
+                                Thread.Sleep(4000);
+                                Directory.Delete(screen, true);
+                                Key("F9");
+                                Assert.True(StubPlayer.WaitFor(() => Frames(screen) > 0));
 
-                        // Notify off: a track change shows no board.
-                        Key("F10");
-                        Thread.Sleep(4000);
-                        Directory.Delete(screen, true);
-                        player.Run("next");
-                        Assert.False(StubPlayer.WaitFor(() => Frames(screen) > 0, 3000));
-                    }
-                    finally
-                    {
-                        program.Kill();
+                                // Notify off: a track change shows no board.
+                                Key("F10");
+                                Thread.Sleep(4000);
+                                Directory.Delete(screen, true);
+                                player.Run("next");
+                                Assert.False(StubPlayer.WaitFor(() => Frames(screen) > 0, 3000));
+                            }
+                            else
+                            {
+                                // Let the board go before the tray menu opens.
+                                Thread.Sleep(4000);
+                            }
+                            AssertExitFromTray(program, app);
+                        }
+                        finally
+                        {
+                            if (!program.HasExited) program.Kill();
+                        }
                     }
                 }
             }

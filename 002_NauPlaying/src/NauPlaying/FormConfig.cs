@@ -93,6 +93,7 @@ namespace NauPlaying
 			ok.Click += delegate { ModifySettings(); };
 			Button cancel = new Button();
 			cancel.Text = "キャンセル";
+			cancel.AutoSize = true;
 			cancel.DialogResult = DialogResult.Cancel;
 			FlowLayoutPanel buttons = new FlowLayoutPanel();
 			buttons.FlowDirection = FlowDirection.RightToLeft;

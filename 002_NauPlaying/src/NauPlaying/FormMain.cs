@@ -379,6 +379,7 @@ namespace NauPlaying
                 _timer_PluginEvent.Stop() ;
                 _timer_Intro.Stop() ;
                 _timer_AppSearch.Stop() ;
+                _notifyIcon.Visible = false ;
 
                 AppMonitorPluginManager.Dispose() ;
             }
