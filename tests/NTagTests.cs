@@ -133,6 +133,7 @@ namespace NauPlaying.Tests
             byte[] ilst = Box("ilst",
                 Box("\u00a9nam", Data(1, Encoding.UTF8.GetBytes("タイトル"))),
                 Box("\u00a9ART", Data(1, Ascii("Artist3"))),
+                Box("\u00a9cmt", Data(1, new byte[0])), // an empty field is skipped
                 Box("trkn", Data(0, new byte[] { 0, 0, 0, 3, 0, 12, 0, 0 })),
                 Box("covr", Data(14, png)));
             byte[] meta = Box("meta", new byte[4], Box("hdlr", new byte[25]), ilst);
@@ -141,6 +142,7 @@ namespace NauPlaying.Tests
             Assert.Equal(global::NTag.NTag.TagType.AAC, t.TagType);
             Assert.Equal("タイトル", t.Title);
             Assert.Equal("Artist3", t.Artist);
+            Assert.Equal("", t.Comment);
             Assert.Equal("03/12", t.TrackNumberString);
             Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)t.Artwork).GetPixel(0, 0).ToArgb());
         }

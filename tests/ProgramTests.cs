@@ -60,11 +60,11 @@ namespace NauPlaying.Tests
             return Directory.Exists(dir) ? Directory.GetFiles(dir).Length : 0;
         }
 
-        /// <summary>Starts the program from its folder, as the README does.</summary>
-        static Process StartProgram(StubPlayer player, string app, string screen)
+        /// <summary>Starts the program from the folder cwd (its own, as the README does, or another).</summary>
+        static Process StartProgram(StubPlayer player, string app, string screen, string cwd)
         {
-            var psi = new ProcessStartInfo("mono", "NauPlaying.exe");
-            psi.WorkingDirectory = app;
+            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "NauPlaying.exe") + "\"");
+            psi.WorkingDirectory = cwd;
             psi.UseShellExecute = false;
             psi.EnvironmentVariables["STUB_PLAYER_DIR"] = player.Dir;
             psi.EnvironmentVariables["STUB_SCREEN_DIR"] = screen;
@@ -113,7 +113,8 @@ namespace NauPlaying.Tests
                 for (int round = 0; round < 3; round++)
                 {
                     if (Directory.Exists(screen)) Directory.Delete(screen, true);
-                    using (Process program = StartProgram(player, app, screen))
+                    // The last round starts from another folder: the settings are still the program's own.
+                    using (Process program = StartProgram(player, app, screen, round == 2 ? player.Dir : app))
                     {
                         try
                         {
@@ -143,6 +144,10 @@ namespace NauPlaying.Tests
                             }
                             else
                             {
+                                // The shortcut keys of the program's own app_setting.xml.
+                                string index = player.Status("index");
+                                Key("F8");
+                                Assert.True(StubPlayer.WaitFor(() => player.Status("index") != index));
                                 // Let the board go before the tray menu opens.
                                 Thread.Sleep(4000);
                             }

@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
@@ -81,6 +84,34 @@ namespace NauPlaying.Tests
 
     public class RegionRectEditorTests
     {
+        [Fact]
+        public void RegionEditorTakesTheBackgroundImageSizeForEveryEditor()
+        {
+            using (var form = new FormRegionEditor())
+            using (var timer = new Timer())
+            {
+                form.BoardSize = new Size(200, 80);
+                form.BkImage = new Bitmap(300, 60);
+                // Yes to the question whether the board takes the background image's size.
+                timer.Interval = 100;
+                timer.Tick += delegate
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                    if (box != null && box.Visible)
+                    {
+                        timer.Stop();
+                        box.DialogResult = DialogResult.Yes;
+                    }
+                };
+                timer.Start();
+                form.Show();
+                Assert.Equal(new Size(300, 60), form.BoardSize);
+                var editors = (IDictionary)typeof(FormRegionEditor).GetField("_regionRectMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.All(editors.Values.Cast<RegionRectEditor>(), e => Assert.Equal(new Size(300, 60), e.RegionRectBtmap.Size));
+                form.Close();
+            }
+        }
+
         [Fact]
         public void HitTestFindsCornersEdgesAndInside()
         {

@@ -39,7 +39,7 @@ namespace NauPlaying.Tests
                 Assert.Equal("30", player.Status("position"));
                 Assert.InRange(plugin.PlayerPosition, 30, 31);
                 Assert.True(plugin.ControlPlayer(PlayerControl.Pause));
-                Assert.Equal("stopped", player.Status("status"));
+                Assert.Equal("paused", player.Status("status"));
                 Assert.True(plugin.ControlPlayer(PlayerControl.Play));
                 StubPlayer.WaitEvent(plugin, AppMonitorEvent.ChangePlayingTrack);
 

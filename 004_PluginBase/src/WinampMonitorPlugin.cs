@@ -222,17 +222,14 @@ namespace PluginBase
             return true;
 
           case PlayerControl.Pause:
-            // Pause is carried out with the FadeOut command rather than the Pause command.
-            _API_Control(CTRLWINAMP_COMMAND.FadeOut);
+            _API_Control(CTRLWINAMP_COMMAND.Pause);
 
             return true;
 
           case PlayerControl.Stop:
             _API_Control(CTRLWINAMP_COMMAND.Stop);
 
-            // Stop breaks out instead of returning, so the state-based command below still runs
-            // after it.
-            break;
+            return true;
 
           case PlayerControl.Next:
             _API_Control(CTRLWINAMP_COMMAND.Next);
@@ -249,8 +246,8 @@ namespace PluginBase
             return false;
         }
 
-        // Here the command is chosen from the player's current state: Play if playing or paused,
-        // Pause otherwise.
+        // Every case above returns, so this state-based command (Play if playing or paused, Pause
+        // otherwise) is no longer reached.
         if      (_API_IsPlaying()) { _API_Control(CTRLWINAMP_COMMAND.Play); }
         else if (_API_GetPaused()) { _API_Control(CTRLWINAMP_COMMAND.Play); }
         else                       { _API_Control(CTRLWINAMP_COMMAND.Pause);  }

@@ -38,7 +38,7 @@ namespace PluginBase
     #region プライベート変数・定義
 
     /// <summary>楽曲情報取得実行中フラグ</summary>
-	  private static bool _flag =	false;
+	  private static int _flag =	0;
 
     /// <summary>現在の楽曲タイトル</summary>
 	  private static string _currentTrackTitle =	"";
@@ -254,12 +254,11 @@ namespace PluginBase
       int pos = -1;
 
       // This guard skips a tick while the previous one is still running, since the timer callbacks
-      // can overlap on pool threads. It is a plain flag, not a lock.
-      if (!_flag)
+      // can overlap on pool threads. The flag is tested and set in one atomic step.
+      if (Interlocked.CompareExchange(ref _flag, 1, 0) == 0)
       {
         try
         {
-          _flag = true;
 
           /* 再生曲が変わった */
           if (IsConnected)
@@ -324,7 +323,7 @@ namespace PluginBase
         finally
         {
           // The re-entry guard is always released, even after an exception.
-          _flag = false;
+          _flag = 0;
         }
       }
     }

@@ -293,9 +293,11 @@ namespace PluginBase
 							break;
 
 						case PlayerControl.Pause:
-							// PlayPause toggles the state, so Pause resumes playback if the player
-							// is already paused.
-							_app.PlayPause();
+							// PlayPause toggles the state, so it is sent only while playing.
+							if (_app.PlayerState == ITPlayerState.ITPlayerStatePlaying)
+							{
+								_app.PlayPause();
+							}
 							break;
 
 						case PlayerControl.Next:

@@ -121,18 +121,19 @@ namespace NTag
 			this.TrackNumber1 = src.TrackNumber1;
 			this.TrackNumber2 = src.TrackNumber2;
 			this.TrackNumberString = src.TrackNumberString;
-			// When the source has no artwork, this tag's current image is disposed and cleared
-			// rather than kept.
-			if (src.Artwork != null)
-			{
-				this.Artwork = new System.Drawing.Bitmap(src.Artwork);
-			}
-			else if (this.Artwork != null)
+			// This tag's current image is disposed, then replaced by a copy of the source's
+			// artwork or cleared when the source has none.
+			if (this.Artwork != null)
 			{
 				this.Artwork.Dispose();
 				this.Artwork = null;
 			}
-			// The old Artworks images are removed from the list but not disposed.
+			if (src.Artwork != null)
+			{
+				this.Artwork = new System.Drawing.Bitmap(src.Artwork);
+			}
+			// The old Artworks images are disposed before the list is cleared.
+			this.Artworks.ForEach(img => img.Dispose());
 			this.Artworks.Clear();
 			foreach(System.Drawing.Image img in src.Artworks)
 			{

@@ -51,8 +51,8 @@ namespace NauPlaying
       }
       else
       {
-        // HWND_NULL leaves the z-order slot as it is instead of forcing the window to the top.
-        User32.SetWindowPos(this.Handle, User32.HWND_NULL,
+        // HWND_NOTOPMOST clears a topmost state left by an earlier call.
+        User32.SetWindowPos(this.Handle, User32.HWND_NOTOPMOST,
           0, 0, 0, 0, User32.SWP_NOACTIVATE | User32.SWP_NOMOVE |
           User32.SWP_NOSIZE | User32.SWP_SHOWWINDOW);
       }

@@ -257,7 +257,7 @@ namespace NauPlaying
             {
                 // If the settings file is missing or unreadable, the error is logged and defaults
                 // are used, so startup goes on.
-                _appSetting = AppSetting.Deserialize( "app_setting.xml" ) ;
+                _appSetting = AppSetting.Deserialize( Generic.GetFullPath( Generic.AppSettingFilename ) ) ;
             }
             catch( Exception ex )
             {
@@ -514,7 +514,7 @@ namespace NauPlaying
                 {
                     // Save failures are logged only. The new settings stay in effect for this
                     // session.
-                    _appSetting.Serialize( "app_setting.xml" ) ;
+                    _appSetting.Serialize( Generic.GetFullPath( Generic.AppSettingFilename ) ) ;
                 }
                 catch( Exception ex )
                 {
@@ -1107,7 +1107,10 @@ namespace NauPlaying
                             {
                                 // The stream-backed image is copied into a new Bitmap. The file
                                 // can then close while the picture stays usable.
-                                artwork = new Bitmap( Bitmap.FromStream( fs ) ) ;
+                                using( Image image = Bitmap.FromStream( fs ) )
+                                {
+                                    artwork = new Bitmap( image ) ;
+                                }
                             }
                         }
                         else
@@ -1560,7 +1563,7 @@ namespace NauPlaying
                 else
                 {
                     // フェード時間で変動幅決定
-                    _introFadeVolumeDelta = _introFadeUserVolume / ( _appSetting.IntroFadeTime / 100 ) ;
+                    _introFadeVolumeDelta = _introFadeUserVolume / Math.Max( _appSetting.IntroFadeTime / 100, 1 ) ;
                 }
 
                 // Delta is kept within 1..100. A zero delta would keep a fade from ever finishing,

@@ -168,11 +168,25 @@ namespace NauPlaying
         /// </summary>
         private void FormRegionSelect_Load(object sender, EventArgs e)
         {
+            // バックグランドイメージのサイズとボードサイズを比較して異なる場合は確認
+            if (this.BkImage != null) {
+                // A Yes answer changes BoardSize only; the three display rectangles are not
+                // rescaled, so they may now fall outside or short of the board.
+                Size sz = this.BkImage.Size;
+                if (sz != this.BoardSize) {
+                    DialogResult res = MessageBox.Show("バックグランドイメージのサイズと設定されているボードサイズが異なります。ボードサイズをバックグランドイメージのサイズに変更しますか？",
+                                                       "なう、ぷれ～いんぐ！",
+                                                       MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                    if (res == DialogResult.Yes) {
+                        this.BoardSize = sz;
+                    }
+                }
+            }
+
             // リージョン矩形エディタを作成する
             this._regionRectMap = new Dictionary<SelectRgnType, RegionRectEditor>();
-            // Every editor receives BoardSize before the size prompt below, so if the user accepts
-            // the background image size, the editors keep the old board size while the picture box
-            // and base bitmap take the new one.
+            // Every editor receives BoardSize after the size prompt above, so the editors, the
+            // picture box and the base bitmap share one board size.
             this._regionRectMap.Add(SelectRgnType.Artwork, new RegionRectEditor(this.BoardSize));
             this._regionRectMap.Add(SelectRgnType.Text, new RegionRectEditor(this.BoardSize));
             this._regionRectMap.Add(SelectRgnType.BkImage, new RegionRectEditor(this.BoardSize));
@@ -205,21 +219,6 @@ namespace NauPlaying
             this._regionRectMap[SelectRgnType.BkImage].HitMargin = this._hitMargin;
             this._regionRectMap[SelectRgnType.BkImage].LinePenColor = this._linePenColor;
             this._regionRectMap[SelectRgnType.BkImage].Text = "ﾊﾞｯｸｸﾞﾗﾝﾄﾞ\nｲﾒｰｼﾞ";
-
-            // バックグランドイメージのサイズとボードサイズを比較して異なる場合は確認
-            if (this.BkImage != null) {
-                // A Yes answer changes BoardSize only; the three display rectangles are not
-                // rescaled, so they may now fall outside or short of the board.
-                Size sz = this.BkImage.Size;
-                if (sz != this.BoardSize) {
-                    DialogResult res = MessageBox.Show("バックグランドイメージのサイズと設定されているボードサイズが異なります。ボードサイズをバックグランドイメージのサイズに変更しますか？",
-                                                       "なう、ぷれ～いんぐ！",
-                                                       MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                    if (res == DialogResult.Yes) {
-                        this.BoardSize = sz;
-                    }
-                }
-            }
 
             // 子コントロールと画面サイズの調整
             this._pictureBox.Location = new Point(0, this.MenuHeight);

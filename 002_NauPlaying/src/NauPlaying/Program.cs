@@ -26,15 +26,16 @@ namespace NauPlaying
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);
 	
-				// Any exception escaping the form is swallowed, so the mutex below is still
+				// Any exception escaping the form is logged, so the mutex below is still
 				// released.
 				try
 				{
 					FormMain main = new FormMain();
 					Application.Run(main);
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					Generic.UpdateLogFile(ex);
 				}
 	
 				GC.KeepAlive(mutex);

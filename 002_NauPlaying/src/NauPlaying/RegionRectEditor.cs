@@ -134,6 +134,8 @@ namespace NauPlaying
             if (_drawingBmp != null)
                 _drawingBmp.Dispose();
             _drawingBmp = null;
+            if (disposing && Font != null)
+                Font.Dispose();
 
             #endregion
         }

@@ -163,7 +163,7 @@ namespace Win32SDK
 		/// <summary>
 		/// WH_KEYBOARD_LL用プロシージャ
 		/// </summary>
-		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+		[UnmanagedFunctionPointer(CallingConvention.StdCall)]
 		public delegate IntPtr LowLevelKeyboardProc(int nCode, IntPtr wParam, ref KBDLLHOOKSTRUCT lParam);
 	
 		/// <summary>

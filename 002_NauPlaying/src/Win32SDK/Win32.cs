@@ -31,7 +31,7 @@ namespace Win32SDK
 		public static int WM_ENDSESSION = 0x16;
 		public static int WM_NCMOUSEMOVE = 0xA0;
 		public static int WM_NCLBUTTONDOWN = 0xA1;
-		public static int WM_NCRBUTTONUP = 0xA2;
+		public static int WM_NCRBUTTONUP = 0xA5;
 		public static int WM_NCLBUTTONDBLCLK = 0xA3;
 		public static int WM_NCRBUTTONDOWN = 0xA4;
 		public static int WM_NCRBUTTONDBCLK = 0xA6;

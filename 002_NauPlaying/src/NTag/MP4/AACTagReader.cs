@@ -241,7 +241,9 @@ namespace NTag.MP4
 					if(Function.ByteArrayCompare(p.Header.Name, Atom.Atom.DATA_ATOMNAME) 
 					&& !(p.IsHaveChild()))
 					{
-						return new AtomData(p);
+						// A data atom with no value past its flags and locale is a field left empty.
+						AtomData atomData = new AtomData(p);
+						return (atomData.Data != null) ? atomData : null;
 					}
 				}
 			}

@@ -129,12 +129,11 @@ namespace NauPlaying.Skin
         {
             if (IsFinish)
             {
-                // Once finished, every later call forces Alpha to 0, even after a fade-in. The
-                // last visible fade-in frame is the one that set 1.0.
-                e.DrawingInfo.Alpha = 0; // 最終的にアルファ値をゼロにしておく。
+                // A finished fade draws its end alpha: shown after a fade-in, hidden after a
+                // fade-out (a fade shorter than one step ends here at once).
+                e.DrawingInfo.Alpha = IsFadein ? 1.0f : 0.0f;
                 IsFinish = true;
                 e.IsFinish = true;
-                e.IsRedraw = false;
                 return;
             }
 

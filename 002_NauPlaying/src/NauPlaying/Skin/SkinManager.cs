@@ -77,8 +77,10 @@ namespace NauPlaying.Skin
       string[] dirs = Directory.GetDirectories(rootPath);
       foreach (string dir in dirs)
       {
-        // フォルダの中まで再帰的に見ていく
-        string[] arrayAdd = SearchFiles(dir, pattern);
+        // フォルダの中まで再帰的に見ていく (読めないフォルダは飛ばす)
+        string[] arrayAdd = null;
+        try { arrayAdd = SearchFiles(dir, pattern); }
+        catch (UnauthorizedAccessException) { }
         if (arrayAdd != null)
         {
           strCol.AddRange(arrayAdd);

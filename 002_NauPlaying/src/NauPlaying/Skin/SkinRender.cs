@@ -269,9 +269,10 @@ namespace NauPlaying.Skin
                         break;
                     case TextDrawingMode.Outline:
                         using (Pen pen = new Pen(col2, outlineWidth))
+                        using (GraphicsPath path = new GraphicsPath())
+                        using (StringFormat format = new StringFormat())
                         {
-                            var path = new GraphicsPath();
-                            path.AddString(text, font.FontFamily, (int)font.Style, fontPt, new PointF(0, 0), new StringFormat());
+                            path.AddString(text, font.FontFamily, (int)font.Style, fontPt, new PointF(0, 0), format);
                             g.DrawPath(pen, path);
                         }
                         break;
@@ -279,9 +280,10 @@ namespace NauPlaying.Skin
                         using (SolidBrush brush = new SolidBrush(col1))
                         {
                             using (Pen pen = new Pen(col2, outlineWidth))
+                            using (GraphicsPath path = new GraphicsPath())
+                            using (StringFormat format = new StringFormat())
                             {
-                                var path = new GraphicsPath();
-                                path.AddString(text, font.FontFamily, (int)font.Style, fontPt, new PointF(0, 0), new StringFormat());
+                                path.AddString(text, font.FontFamily, (int)font.Style, fontPt, new PointF(0, 0), format);
                                 g.DrawPath(pen, path);
 
                                 g.DrawString(text, font, brush, new PointF(0.0f, 0.0f));
@@ -303,12 +305,13 @@ namespace NauPlaying.Skin
                         using (SolidBrush brush1 = new SolidBrush(col1))
                         using (SolidBrush brush2 = new SolidBrush(col2))
                         using (Pen pen = new Pen(col2, outlineWidth))
+                        using (GraphicsPath path = new GraphicsPath())
+                        using (StringFormat format = new StringFormat())
                         {
                             // The order is shadow, then outline, then fill, so each later layer
                             // covers the earlier ones.
                             g.DrawString(text, font, brush2, new PointF(outlineWidth, outlineWidth));
-                            var path = new GraphicsPath();
-                            path.AddString(text, font.FontFamily, (int)font.Style, fontPt, new PointF(0, 0), new StringFormat());
+                            path.AddString(text, font.FontFamily, (int)font.Style, fontPt, new PointF(0, 0), format);
                             g.DrawPath(pen, path);
 
                             g.DrawString(text, font, brush1, new PointF(0.0f, 0.0f));
