@@ -259,7 +259,6 @@ namespace PluginBase
       {
         try
         {
-
           /* 再生曲が変わった */
           if (IsConnected)
           {
